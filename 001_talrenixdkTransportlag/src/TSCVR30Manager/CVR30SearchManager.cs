@@ -185,7 +185,7 @@ namespace talrenix.dk.Transportlag.TSCVR30Manager
                 TimeSpan proccEnd = DateTime.Now - proccStart;
                 // The message is cut to at most 1024 characters before it is escaped and written
                 // out.
-                int messageLen = e.Message.Length - 1;
+                int messageLen = e.Message.Length;
 
                 if (messageLen > 1024)
                 {

@@ -1,0 +1,237 @@
+using System;
+using System.ServiceModel;
+using talrenix.dk.Transportlag.TSCVR30Objects;
+using System.ServiceModel.Channels;
+using talrenix.dk.Transportlag.TSCVRLUG30;
+
+namespace talrenix.dk.Transportlag.TSCVR30WSClients
+{
+    public class CVR30LegalUnitGetClient
+    {
+
+
+        public CVR30LegalUnitGetClient() { }
+
+
+        /// <summary>
+        /// Fetches one legal unit by identifier and level and flattens name, address, phone and
+        /// its production units into a CVR30OutputUnitData. returnState is false on invalid
+        /// input, on faults, on client errors or if closing fails.
+        /// </summary>
+        public CVR30WSClientOutputUnit GetLUGresponse(CVR30WSClientInputGet LUGinput)
+        {
+            CVR30WSClientOutputUnit result = new CVR30WSClientOutputUnit();
+
+            result.returnState = true;
+            result.messageText = string.Empty;
+
+            result.className = "CVRLegalUnitGetClient";
+            result.methodeName = "GetLUGresponse";
+            result.traceText = "/GetLUGresponse() ";
+
+
+            LegalUnitGetPortTypeClient _LegalUnitGetPortTypeClient = null;
+
+            try
+            {
+
+                // The password is not traced; only the placeholder is written.
+                result.traceText += string.Format("/Input værdier: UserId={0} Password={1} level={2} LegalUnitIdentifier={3} ",
+                    LUGinput.userId, "(Not logged)", LUGinput.level, LUGinput.unitIdentifier);
+
+                if (!LUGinput.CheckInputGetData())
+                {
+                    result.returnState = false;
+                    result.messageText = "Indtast værdi for \"LegalUnitGet\".";
+                }
+                else
+                {
+
+                    // The proxy is created only after the input check passes, so rejected input
+                    // never opens a channel and finally has nothing to close.
+                    _LegalUnitGetPortTypeClient = new TSCVRLUG30.LegalUnitGetPortTypeClient("LegalUnitGetPort");
+
+
+                    TSCVRLUG30.GetLegalUnitRequestType lugRequest = new TSCVRLUG30.GetLegalUnitRequestType();
+
+                    result.traceText += "/Set input values ";
+
+                    lugRequest.LegalUnitIdentifier = LUGinput.unitIdentifier;
+
+                    lugRequest.level = LUGinput.level;
+
+                    lugRequest.Password = LUGinput.password;
+                    lugRequest.UserId = LUGinput.userId;
+
+                    TSCVRLUG30.GetLegalUnitResponseType lugResponse = new TSCVRLUG30.GetLegalUnitResponseType();
+
+                    TSCVRLUG30.LegalUnitType unit = new TSCVRLUG30.LegalUnitType();
+                    TSCVRPUG30.AddressPostalExtendedType address = new TSCVRPUG30.AddressPostalExtendedType();
+
+                    CVR30OutputUnitData resultData = new CVR30OutputUnitData();
+
+                    // typeOfId is copied from the input and not from the response, so it appears
+                    // in the result whenever a unit comes back.
+                    resultData.typeOfId = LUGinput.typeOfId;
+
+
+                    result.traceText += "/Udfør webservice metode \"getLegalUnit\" ";
+
+
+                    lugResponse = _LegalUnitGetPortTypeClient.getLegalUnit(lugRequest);
+
+
+                    if (lugResponse != null)
+                    {
+                        result.traceText += "/LUGresponse findes ";
+                        if (lugResponse.LegalUnit != null)
+                        {
+                            result.traceText += "/LUGresponse.LegalUnit findes ";
+                            unit = lugResponse.LegalUnit;
+
+                            // Each trace marker is added before its field is read, so the last
+                            // marker in the trace shows which step was reached if an exception
+                            // stops the mapping.
+                            result.traceText += "/CVRnumber ";
+                            // Each field is copied only when it and every object above it are
+                            // non-null. Any missing part leaves that field at its default in
+                            // resultData, and the unit is still returned.
+                            if (unit.LegalUnitIdentifier != null)
+                            {
+                                resultData.legalUnitIdentifier = unit.LegalUnitIdentifier;
+                            }
+
+                            result.traceText += "/LegalUnitName ";
+                            if (unit.LegalUnitName != null && unit.LegalUnitName.name != null)
+                            {
+                                resultData.legalUnitName = unit.LegalUnitName.name;
+                            }
+
+                            result.traceText += "/AddressLocation ";
+                            // The address fields are read only from AddressPostalExtended. If it
+                            // is absent, all address fields stay unset.
+                            if (unit.AddressLocation != null && unit.AddressLocation.AddressPostalExtended != null)
+                            {
+
+                                address = unit.AddressLocation.AddressPostalExtended;
+
+                                if (address.StreetName != null)
+                                {
+                                    resultData.streetName = address.StreetName;
+                                }
+                                if (address.StreetBuildingIdentifier != null)
+                                {
+                                    resultData.streetBuildingIdentifier = address.StreetBuildingIdentifier;
+                                }
+
+                                if (address.StreetBuildingIdentifierTo != null)
+                                {
+                                    resultData.streetBuildingIdentifierTo = address.StreetBuildingIdentifierTo;
+                                }
+
+                                if (address.FloorIdentifier != null)
+                                {
+                                    resultData.floorIdentifier = address.FloorIdentifier;
+                                }
+
+                                if (address.SuiteIdentifier != null)
+                                {
+                                    resultData.suiteIdentifier = address.SuiteIdentifier;
+                                }
+
+                                if (address.PostCodeIdentifier != null)
+                                {
+                                    resultData.postCodeIdentifier = address.PostCodeIdentifier;
+                                }
+                                if (address.DistrictName != null)
+                                {
+                                    resultData.districtName = address.DistrictName;
+                                }
+                                if (address.PostOfficeBoxIdentifier != null)
+                                {
+                                    resultData.postOfficeBoxIdentifier = address.PostOfficeBoxIdentifier;
+                                }
+                            }
+
+                            result.traceText += "/Telephone ";
+                            if (unit.ContactInformation != null && unit.ContactInformation.Telephone != null &&
+                                    unit.ContactInformation.Telephone.TelephoneNumberIdentifier != null)
+                            {
+                                resultData.telephone = unit.ContactInformation.Telephone.TelephoneNumberIdentifier;
+                            }
+
+
+                            result.traceText += "/ProductionUnits ";
+                            if (unit.ProductionUnitIdentifierCollection != null)
+                            {
+                                resultData.productionUnitIdentifierList.AddRange(unit.ProductionUnitIdentifierCollection);
+                            }
+
+
+                            // searchResult is set only when LegalUnit exists. A missing
+                            // response or a missing unit gives null with returnState still true,
+                            // so null alone does not signal an error.
+                            result.searchResult = resultData;
+
+
+
+                        }
+                        else
+                        {
+                            result.traceText += "/LUGresponse.LegalUnit findes ikke ";
+                            result.searchResult = null;
+
+                        }
+
+                    }
+                    else
+                    {
+                        result.traceText += "/LUGresponse findes ikke ";
+                        result.searchResult = null;
+                    }
+                }
+
+            }
+            catch (System.ServiceModel.FaultException Fex)
+            {
+                result.returnState = false;
+                // Fault code and reason are appended, so messageText may also gain a later close
+                // error from finally.
+                result.messageText += string.Format("Service error: {0}: {1}", Fex.Code.Name, Fex.Reason);
+            }
+            catch (Exception ex)
+            {
+                result.returnState = false;
+                // The full exception text, including the stack trace, is appended here. This text
+                // can be long.
+                result.messageText += "Client error: " + ex.Data.ToString() + " " + ex.ToString();
+            }
+            finally
+            {
+
+
+                // Close is attempted whenever a proxy was built. A failure here adds to any
+                // earlier message and sets returnState false, even if the call itself succeeded.
+                try
+                {
+                    if (_LegalUnitGetPortTypeClient != null)
+                    {
+                        _LegalUnitGetPortTypeClient.Close();
+                    }
+                }
+                catch (Exception ex)
+                {
+                    result.returnState = false;
+                    result.messageText += string.Format("Proxy close : '{0}'", ex.Message);
+
+                }
+
+            }
+
+
+            return result;
+        }
+
+
+    }
+}

@@ -1,0 +1,16 @@
+namespace talrenix.dk.Transportlag.TSCVRLUG30
+{
+    using System.Xml.Serialization;
+
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("svcutil", "3.0.4506.30")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://rep.oio.dk/eogs/xml.wsdl/")]
+    public class GetLegalUnitResponseType
+    {
+
+        [System.Xml.Serialization.XmlElementAttribute(Order = 0)]
+        public LegalUnitType LegalUnit { get; set; }
+    }
+}
