@@ -7,5 +7,6 @@ namespace talrenix.dk.Transportlag.TSCVRLUS30
     [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://rep.oio.dk/eogs/xml.wsdl/")]
     public enum SearchLifecycleStatusType
     {
+        Active
     }
 }
