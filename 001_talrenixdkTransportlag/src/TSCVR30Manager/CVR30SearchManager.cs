@@ -176,9 +176,9 @@ namespace talrenix.dk.Transportlag.TSCVR30Manager
 
                 TimeSpan proccEnd = DateTime.Now - proccStart;
                 traceText = traceText + "/LoadXml";
-                // Only ampersands in the unit XML are escaped here; the echoed input is escaped
-                // inside ConvertToXML. Time holds only the Seconds component of the elapsed span.
-                returnValue = "<TSRoot><Status>OK</Status><Time>" + proccEnd.Seconds + "</Time><Message></Message>" + navisionInput.ConvertToXML() + "<CVRInfo>" + (xml.Replace("&", "&amp;")) + "</CVRInfo></TSRoot>";
+                // The unit XML and the echoed input are escaped inside their ConvertToXML. Time
+                // holds only the Seconds component of the elapsed span.
+                returnValue = "<TSRoot><Status>OK</Status><Time>" + proccEnd.Seconds + "</Time><Message></Message>" + navisionInput.ConvertToXML() + "<CVRInfo>" + xml + "</CVRInfo></TSRoot>";
             }
             catch (Exception e)
             {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Security;
 
 namespace talrenix.dk.Transportlag.TSCVR30Objects
 {
@@ -61,8 +62,8 @@ namespace talrenix.dk.Transportlag.TSCVR30Objects
         /// <returns>XML-response</returns>
         public string ConvertToXML()
         {
-            // Field values are written unescaped; the manager later escapes only ampersands in the
-            // combined XML.
+            // Field values are escaped here, so the manager can put the unit XML into the response
+            // as it is.
             string returnValue = string.Empty;
 
             if (typeOfId == CVR30TypeOfIdType.LegalUnit)
@@ -71,23 +72,23 @@ namespace talrenix.dk.Transportlag.TSCVR30Objects
                 // the list length; for three units, 3 is followed by three ProductionUnitNumber
                 // elements.
                 returnValue = "<LU>"
-                    + "<CVRnumber>" + legalUnitIdentifier + "</CVRnumber>"
-                    + "<LegalUnitName>" + legalUnitName + "</LegalUnitName>"
-                    + "<RoadName>" + streetName + "</RoadName>"
-                    + "<HouseNumberFrom>" + streetBuildingIdentifier + "</HouseNumberFrom>"
-                    + "<HouseNumberTo>" + streetBuildingIdentifierTo + "</HouseNumberTo>"
-                    + "<DoorNumber>" + suiteIdentifier + "</DoorNumber>"
-                    + "<Floor>" + floorIdentifier + "</Floor>"
-                    + "<PostalCode>" + postCodeIdentifier + "</PostalCode>"
-                    + "<PostalDistrict>" + districtName + "</PostalDistrict>"
-                    + "<POBox>" + postOfficeBoxIdentifier + "</POBox>"
-                    + "<Telephone>" + telephone + "</Telephone>"
+                    + "<CVRnumber>" + SecurityElement.Escape(legalUnitIdentifier) + "</CVRnumber>"
+                    + "<LegalUnitName>" + SecurityElement.Escape(legalUnitName) + "</LegalUnitName>"
+                    + "<RoadName>" + SecurityElement.Escape(streetName) + "</RoadName>"
+                    + "<HouseNumberFrom>" + SecurityElement.Escape(streetBuildingIdentifier) + "</HouseNumberFrom>"
+                    + "<HouseNumberTo>" + SecurityElement.Escape(streetBuildingIdentifierTo) + "</HouseNumberTo>"
+                    + "<DoorNumber>" + SecurityElement.Escape(suiteIdentifier) + "</DoorNumber>"
+                    + "<Floor>" + SecurityElement.Escape(floorIdentifier) + "</Floor>"
+                    + "<PostalCode>" + SecurityElement.Escape(postCodeIdentifier) + "</PostalCode>"
+                    + "<PostalDistrict>" + SecurityElement.Escape(districtName) + "</PostalDistrict>"
+                    + "<POBox>" + SecurityElement.Escape(postOfficeBoxIdentifier) + "</POBox>"
+                    + "<Telephone>" + SecurityElement.Escape(telephone) + "</Telephone>"
                     + "<PUInfo>" + "<PUCount>" + productionUnitIdentifierList.Count.ToString() + "</PUCount>";
 
                 foreach (string productionUnitIdentifier in productionUnitIdentifierList)
                 {
                     returnValue = returnValue
-                    + "<ProductionUnitNumber>" + productionUnitIdentifier + "</ProductionUnitNumber>";
+                    + "<ProductionUnitNumber>" + SecurityElement.Escape(productionUnitIdentifier) + "</ProductionUnitNumber>";
                 }
 
                 returnValue = returnValue + "</PUInfo>" + "</LU>";
@@ -97,17 +98,17 @@ namespace talrenix.dk.Transportlag.TSCVR30Objects
                 // A production unit carries its parent CVR number but no PO box and no PUInfo
                 // list.
                 returnValue = "<PU>"
-                    + "<CVRnumber>" + legalUnitIdentifier + "</CVRnumber>"
-                    + "<ProductionUnitNumber>" + productionUnitIdentifier + "</ProductionUnitNumber>"
-                    + "<ProductionUnitName>" + productionUnitName + "</ProductionUnitName>"
-                    + "<RoadName>" + streetName + "</RoadName>"
-                    + "<HouseNumberFrom>" + streetBuildingIdentifier + "</HouseNumberFrom>"
-                    + "<HouseNumberTo>" + streetBuildingIdentifierTo + "</HouseNumberTo>"
-                    + "<DoorNumber>" + suiteIdentifier + "</DoorNumber>"
-                    + "<Floor>" + floorIdentifier + "</Floor>"
-                    + "<PostalCode>" + postCodeIdentifier + "</PostalCode>"
-                    + "<PostalDistrict>" + districtName + "</PostalDistrict>"
-                    + "<Telephone>" + telephone + "</Telephone>"
+                    + "<CVRnumber>" + SecurityElement.Escape(legalUnitIdentifier) + "</CVRnumber>"
+                    + "<ProductionUnitNumber>" + SecurityElement.Escape(productionUnitIdentifier) + "</ProductionUnitNumber>"
+                    + "<ProductionUnitName>" + SecurityElement.Escape(productionUnitName) + "</ProductionUnitName>"
+                    + "<RoadName>" + SecurityElement.Escape(streetName) + "</RoadName>"
+                    + "<HouseNumberFrom>" + SecurityElement.Escape(streetBuildingIdentifier) + "</HouseNumberFrom>"
+                    + "<HouseNumberTo>" + SecurityElement.Escape(streetBuildingIdentifierTo) + "</HouseNumberTo>"
+                    + "<DoorNumber>" + SecurityElement.Escape(suiteIdentifier) + "</DoorNumber>"
+                    + "<Floor>" + SecurityElement.Escape(floorIdentifier) + "</Floor>"
+                    + "<PostalCode>" + SecurityElement.Escape(postCodeIdentifier) + "</PostalCode>"
+                    + "<PostalDistrict>" + SecurityElement.Escape(districtName) + "</PostalDistrict>"
+                    + "<Telephone>" + SecurityElement.Escape(telephone) + "</Telephone>"
                     + "</PU>";
             }
             else

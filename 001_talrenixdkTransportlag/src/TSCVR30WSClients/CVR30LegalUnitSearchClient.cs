@@ -166,6 +166,8 @@ namespace talrenix.dk.Transportlag.TSCVR30WSClients
                 {
                     result.returnState = false;
                     result.messageText += string.Format("Proxy close : '{0}'", ex.Message);
+                    // A faulted proxy cannot be closed; Abort releases its channel.
+                    _LegalUnitSearchPortTypeClient.Abort();
 
                 }
 
