@@ -83,6 +83,8 @@ namespace talrenix.dk.Transportlag.Tests
                 handler.ERRORHandler_BuildErrorMessage("Sender", "Send", "/Load", "2", "a & b"));
             string cut = handler.ERRORHandler_BuildErrorMessage("C", "M", "T", "0", new string('<', 300));
             Assert.Contains("Message=" + string.Concat(Enumerable.Repeat("&lt;", 256)) + "</Message>", cut);
+            string splitEntity = handler.ERRORHandler_BuildErrorMessage("C", "M", "T", "0", new string('x', 1022) + "&");
+            Assert.Contains("Message=" + new string('x', 1022) + "</Message>", splitEntity);
         }
     }
 }

@@ -81,7 +81,7 @@ namespace talrenix.dk.Transportlag.Tests
             string errorMessage, documentType;
             XmlDocument document;
             Assert.Equal("", handler.SQLHandler_SelectDocument(Server, Database, trackingId, out errorMessage, out documentType, out document));
-            Assert.Equal("OBrien " + longText, document.DocumentElement.InnerText);
+            Assert.Equal("O'Brien " + longText, document.DocumentElement.InnerText);
             Assert.Equal("Schema &lt;error&gt;", errorMessage);
             Assert.Equal("Invoice", documentType);
 
@@ -103,14 +103,14 @@ namespace talrenix.dk.Transportlag.Tests
         }
 
         [Fact]
-        public void DocumentErrorIsCutWithoutATrailingAmpersand()
+        public void DocumentErrorIsCutWithoutAPartOfAnEntity()
         {
             string trackingId = NewId();
             handler.SQLHandler_InsertIntoLoggingDb(Server, Database, trackingId, "1", "2", "Order", "", "", Document("x"));
 
-            Assert.Equal("", handler.SQLHandler_UpdateDocumentError(Server, Database, trackingId, "Order", new string('x', 7799) + "&"));
+            Assert.Equal("", handler.SQLHandler_UpdateDocumentError(Server, Database, trackingId, "Order", new string('x', 7797) + "&"));
 
-            Assert.Equal(new string('x', 7799) + " ", Query("Select ErrorMessage From tblDocument Where TrackingId = '" + trackingId + "'").Rows[0][0]);
+            Assert.Equal(new string('x', 7797) + " ", Query("Select ErrorMessage From tblDocument Where TrackingId = '" + trackingId + "'").Rows[0][0]);
         }
 
         [Fact]
@@ -123,7 +123,7 @@ namespace talrenix.dk.Transportlag.Tests
 
             DataRow row = Query("Select * From [CRONUS$NS TS Exchange] Where [Tracking ID] = '" + trackingId + "'").Rows[0];
             Assert.Equal("ERPUSER", row["User ID"]);
-            Assert.Equal("CN=O''Brien", row["Sender Certificate"]);
+            Assert.Equal("CN=O'Brien", row["Sender Certificate"]);
             Assert.Equal(1, Convert.ToInt32(row["Validation Error"]));
             Assert.Equal("It´s " + new string('e', 245), row["Error Message"]);
             Assert.Equal(DateTime.Now.ToString("yyyy-MM-dd"), row["Date"].ToString().Substring(0, 10));

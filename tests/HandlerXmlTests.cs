@@ -73,6 +73,9 @@ namespace talrenix.dk.Transportlag.Tests
             Assert.Equal("Item", handler.XMLHandler_GetNode(envelope, "childnode", "Line").Name);
             Assert.Null(handler.XMLHandler_GetNode(envelope, "root", "Line"));
             Assert.Null(handler.XMLHandler_GetNode(envelope, "node", null));
+            XmlNode secondLine = Parse("<Order><Line><Item><Name>A</Name></Item></Line><Line><Item><Name>B</Name></Item></Line></Order>").DocumentElement.LastChild;
+            Assert.Equal("B", handler.XMLHandler_GetInfo(secondLine, "node", "Name"));
+            Assert.Equal("B", handler.XMLHandler_GetInfo(secondLine, "childnode", "Item"));
         }
 
         [Fact]
@@ -82,8 +85,11 @@ namespace talrenix.dk.Transportlag.Tests
 
             Assert.Equal("", handler.XMLHandler_GetHeaderInfo(Load("envelope.xml"), out sender, out receiver, out message));
             Assert.Equal(new[] { "5790000000012", "5790000000029", "MSG-42" }, new[] { sender, receiver, message });
+            XmlDocument declared = Parse("<?xml version='1.0'?><!-- sent -->" + File.ReadAllText(DataPath("envelope.xml")));
+            Assert.Equal("", handler.XMLHandler_GetHeaderInfo(declared, out sender, out receiver, out message));
+            Assert.Equal(new[] { "5790000000012", "5790000000029", "MSG-42" }, new[] { sender, receiver, message });
 
-            string error = handler.XMLHandler_GetHeaderInfo(Load("invoice.xml"), out sender, out receiver, out message);
+            string error = handler.XMLHandler_GetHeaderInfo(Parse("<?xml version='1.0'?><Empty/>"), out sender, out receiver, out message);
             Assert.StartsWith("Error. TSHandler.Handler.XMLHandler_GetHeaderInfo:", error);
             Assert.Equal("", sender);
         }

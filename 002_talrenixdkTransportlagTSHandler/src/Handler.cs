@@ -147,9 +147,9 @@ namespace talrenix.dk.Transportlag.TSHandler
 			MessageIdentifier="";
 			try
 			{
-				// The header is taken as the first child of the first node in the document; a
-				// leading XML declaration or comment makes this read from the wrong node.
-				XmlNode stdTransaction = theDocument.FirstChild.FirstChild;
+				// The header is taken as the first child of the root element, so a leading XML
+				// declaration or comment is passed over.
+				XmlNode stdTransaction = theDocument.DocumentElement.FirstChild;
 				foreach( XmlNode xn in stdTransaction )
 				{
 					// Contains matches on the qualified name, so any prefix is accepted, and later
@@ -182,11 +182,11 @@ namespace talrenix.dk.Transportlag.TSHandler
 				switch (type.ToLower())
 				{
 					case "node":
-						XmlNode theNode = theDocument.SelectSingleNode(BuildXPath(xPath));
+						XmlNode theNode = theDocument.SelectSingleNode("." + BuildXPath(xPath));
 						if (theNode != null)  res = theNode.InnerText;
 						break;
 					case "childnode":
-						XmlNode theChildNode = theDocument.SelectSingleNode(BuildXPath(xPath));
+						XmlNode theChildNode = theDocument.SelectSingleNode("." + BuildXPath(xPath));
 						if (theChildNode != null && theChildNode.HasChildNodes)  
 						{
 							XmlNodeList childNodes = theChildNode.ChildNodes;
@@ -647,9 +647,8 @@ namespace talrenix.dk.Transportlag.TSHandler
 			string sqlStatement = ""; 
 			string theError = "";
 
-			// Single quotes are stripped from the stored XML, so the logged document can differ
-			// from the one received.
-			ntext = theDocument.OuterXml.Replace("'","");
+			// The document is passed as a parameter, so it is stored as received.
+			ntext = theDocument.OuterXml;
 			sqlInsertAttachment = "Insert Into tblDocument \r\n                (TrackingId, ReceivedDate, StateId, OriginalFrom, OriginalTo, [Document Type], RefTrackingId, ErrorMessage, XmlDocument)\r\n                values(@trackingID,getdate(),1,@fromEAN,@toEAN,@docType,@refTrackingID,@error,@document)";
 				
 			try
@@ -719,14 +718,13 @@ namespace talrenix.dk.Transportlag.TSHandler
 				// "&apos;" for this message.
 				toErrorMessage = errorMessage.Replace("'","");
 				toErrorMessage = MakeXmlText(toErrorMessage);
-				// The cap of 7800 is applied after entity escaping, so the stored text may end in
-				// the middle of an entity such as "&amp;".
+				// The cap of 7800 is applied after entity escaping.
 				if (toErrorMessage.Length > 7800)
 				{
 					toErrorMessage = toErrorMessage.Substring(0, 7800);
-					// A cut that leaves a bare trailing "&" replaces it with a space, so the
-					// stored text never ends in a lone ampersand.
-					if(toErrorMessage.EndsWith("&")) toErrorMessage = toErrorMessage.Substring(0, 7799) + " ";
+					// An entity that the cut splits, such as "&am", is replaced with a space, so
+					// the stored text never ends in part of an entity.
+					if(toErrorMessage.LastIndexOf('&') > toErrorMessage.LastIndexOf(';')) toErrorMessage = toErrorMessage.Substring(0, toErrorMessage.LastIndexOf('&')) + " ";
 				}
 			}
 			string[] sqlParmNames  = new string[3];
@@ -773,11 +771,6 @@ namespace talrenix.dk.Transportlag.TSHandler
 				if (toErrorMessage.Length > 250) toErrorMessage = toErrorMessage.Substring(0, 250);
 			}
 					
-			// Each quote in the certificate subject is doubled; as the value is passed as a
-			// parameter, the doubled quote is stored as is. Example: O'Brien becomes O''Brien.
-			string blank = "''";
-			certificateSubject = certificateSubject.Replace(quote, blank);
-
 			// Date and Time are stored as separate columns: Date holds today at midnight, Time
 			// holds a fixed date of 1754-01-01 plus the current time of day. Example: 14:05:09 is
 			// stored as 1754-01-01 14:05:09.
@@ -922,16 +915,16 @@ namespace talrenix.dk.Transportlag.TSHandler
 					traceIt += "/Get UrlAndCertificate";
 					// Only the first lookup result is used here, unlike the overload below, which
 					// loops over every result.
-					certSerialNumber = lookupResults[0].CertificateSubjectSerialNumber.SubjectString;
-					endpoint = lookupResults[0].EndpointAddress.GetKeyAsString();
+					certSerialNumber = ReplaceXmlEntityReferences(lookupResults[0].CertificateSubjectSerialNumber.SubjectString);
+					endpoint = ReplaceXmlEntityReferences(lookupResults[0].EndpointAddress.GetKeyAsString());
 					
 					// Get correct process profile instance
 					traceIt += "/Loop Processes";  
 					foreach (ProcessRoleDefinition profileInfo in lookupResults[0].Processes)
 					{
 						nks_found = true;
-						// Values are joined in without escaping, so a "<" or "&" in the endpoint
-						// or certificate makes the instance XML malformed.
+						// The endpoint and certificate are escaped above; the profile values are
+						// joined in as they are.
 						instances = instances + "<Instance><EndPointUri>" + endpoint 
 							+ "</EndPointUri><Certificate>" + certSerialNumber + "</Certificate>"
 							+ "<ProfileName>" + profileInfo.Name
@@ -1053,10 +1046,10 @@ namespace talrenix.dk.Transportlag.TSHandler
 					{
 						traceIt += "/Get UrlAndCertificate";
 						certSerialNumber = resp.CertificateSubjectSerialNumber.SubjectString;
-						// Only the certificate subject is escaped; the endpoint and profile values
+						// The certificate subject and the endpoint are escaped; the profile values
 						// are joined in as they are.
 						certSerialNumber = ReplaceXmlEntityReferences(certSerialNumber);
-						endpoint = resp.EndpointAddress.GetKeyAsString();
+						endpoint = ReplaceXmlEntityReferences(resp.EndpointAddress.GetKeyAsString());
                     
 						// Get correct process profile instance
 						traceIt += "/Loop Processes";
@@ -1126,9 +1119,13 @@ namespace talrenix.dk.Transportlag.TSHandler
 		public string ERRORHandler_BuildErrorMessage(string classname, string methodname, string TraceIt, string timesec, string message)
 		{
 			string theMessage = MakeXmlText (message);
-			// The cap is applied after escaping, so an entity may be cut part way through and the
-			// XML may not be well formed.
-			if (theMessage.Length > 1024) theMessage = theMessage.Substring(0,1024);
+			// The cap is applied after escaping; an entity that the cut splits is dropped, so the
+			// XML stays well formed.
+			if (theMessage.Length > 1024)
+			{
+				theMessage = theMessage.Substring(0,1024);
+				if (theMessage.LastIndexOf('&') > theMessage.LastIndexOf(';')) theMessage = theMessage.Substring(0, theMessage.LastIndexOf('&'));
+			}
 			return "<TSRoot><Status>ERROR</Status><Message>" + classname + "."+ methodname + ". TraceIt=" + TraceIt + ". Message=" + theMessage + "</Message><Time>" + timesec + "</Time></TSRoot>";
 		} 
 #endregion
@@ -1138,26 +1135,27 @@ namespace talrenix.dk.Transportlag.TSHandler
 		private DataTable SqlSelect(string sqlServer, string sqlDatabase, string sqlStatement, System.Data.CommandType cType, string[] sqlParmNames, string[] sqlParmValues)
 		{
 			DataTable dt = new DataTable();
-			// The connection is only closed on the success path; if Open, AddWithValue or Fill
-			// throws, the exception goes to the caller without Close running.
-			SqlConnection myConnection = new SqlConnection("Data Source=" + sqlServer + ";Initial Catalog=" + sqlDatabase + ";Integrated Security=SSPI;Persist Security Info=False;Connect Timeout=10");
-			myConnection.Open();
-			SqlCommand myCommand = new SqlCommand(sqlStatement, myConnection);
-			myCommand.CommandType = cType;
-			int i;
-			// The name and value arrays are paired by index and must have the same length; names
-			// carry their own "@" prefix here.
-			for (i = 0; i < sqlParmNames.Length; i++) myCommand.Parameters.AddWithValue(sqlParmNames[i], sqlParmValues[i]);
-			SqlDataAdapter myDataAdapter = new SqlDataAdapter(myCommand);
-			// ReturnProviderSpecificTypes comes from the constructor flag; when true the table
-			// holds SqlTypes values (for example SqlString) instead of CLR types, so callers
-			// reading columns must expect those types.
-			myDataAdapter.ReturnProviderSpecificTypes = g_returnProviderSpecifikTypes;  // if null is passed in the SP and the param is not used, length of varchar will be injected.
-			myDataAdapter.Fill(dt);
-			myConnection.Close();
-			myDataAdapter  = null;
-			myCommand      = null;
-			myConnection   = null;
+			// The using block closes the connection also when Open, AddWithValue or Fill throws;
+			// the exception then goes to the caller.
+			using (SqlConnection myConnection = new SqlConnection("Data Source=" + sqlServer + ";Initial Catalog=" + sqlDatabase + ";Integrated Security=SSPI;Persist Security Info=False;Connect Timeout=10"))
+			{
+				myConnection.Open();
+				SqlCommand myCommand = new SqlCommand(sqlStatement, myConnection);
+				myCommand.CommandType = cType;
+				int i;
+				// The name and value arrays are paired by index and must have the same length; names
+				// carry their own "@" prefix here.
+				for (i = 0; i < sqlParmNames.Length; i++) myCommand.Parameters.AddWithValue(sqlParmNames[i], sqlParmValues[i]);
+				SqlDataAdapter myDataAdapter = new SqlDataAdapter(myCommand);
+				// ReturnProviderSpecificTypes comes from the constructor flag; when true the table
+				// holds SqlTypes values (for example SqlString) instead of CLR types, so callers
+				// reading columns must expect those types.
+				myDataAdapter.ReturnProviderSpecificTypes = g_returnProviderSpecifikTypes;  // if null is passed in the SP and the param is not used, length of varchar will be injected.
+				myDataAdapter.Fill(dt);
+				myConnection.Close();
+				myDataAdapter  = null;
+				myCommand      = null;
+			}
 			return dt;
 		}
 
