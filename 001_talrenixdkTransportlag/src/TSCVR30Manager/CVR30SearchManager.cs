@@ -30,7 +30,7 @@ namespace talrenix.dk.Transportlag.TSCVR30Manager
             string returnValue = string.Empty;
             // Wall-clock start; the elapsed seconds are written into the Time element of both the
             // OK and the ERROR response.
-            DateTime proccStart = DateTime.Now;
+            DateTime processStart = DateTime.Now;
 
             try
             {
@@ -67,17 +67,17 @@ namespace talrenix.dk.Transportlag.TSCVR30Manager
                     clientinputGet.typeOfId = navisionInput.typeOfId;
 
                     // The counters are passed by reference and added to inside GetUnitResponse.
-                    xml = GetUnitResponse(clientinputGet, ref traceText, ref luCount, ref puCountTotal);
+                    xml = GetUnitResponse(clientinputGet, ref traceText, ref puCountTotal, ref luCount);
 
                     // The counts block always comes first; the unit XML is only appended when the
                     // counter checked here is above zero.
-                    if (puCountTotal > 0)
+                    if (luCount > 0)
                     {
-                        xml = ConvertCountsToXML(navisionInput.typeOfId, puCountTotal, luCount) + xml;
+                        xml = ConvertCountsToXML(navisionInput.typeOfId, luCount, puCountTotal) + xml;
                     }
                     else
                     {
-                        xml = ConvertCountsToXML(navisionInput.typeOfId, puCountTotal, luCount);
+                        xml = ConvertCountsToXML(navisionInput.typeOfId, luCount, puCountTotal);
                     }
                 }
                 else if (navisionInput.typeOfUnit == CVR30TypeOfUnitType.UnitSearch)
@@ -160,29 +160,29 @@ namespace talrenix.dk.Transportlag.TSCVR30Manager
                             clientinputGet.password = navisionInput.password;
                             clientinputGet.typeOfId = navisionInput.typeOfId;
 
-                            xml = xml + GetUnitResponse(clientinputGet, ref traceText, ref luCount, ref puCountTotal);
+                            xml = xml + GetUnitResponse(clientinputGet, ref traceText, ref puCountTotal, ref luCount);
                         }
 
                         // The counts block is prepended after the loop, once the totals are known.
-                        xml = ConvertCountsToXML(navisionInput.typeOfId, puCountTotal, luCount) + xml;
+                        xml = ConvertCountsToXML(navisionInput.typeOfId, luCount, puCountTotal) + xml;
                     }
                     else
                     {
                         // A null collection gives a response with counts only; both counters are
                         // still zero here.
-                        xml = ConvertCountsToXML(navisionInput.typeOfId, puCountTotal, luCount);
+                        xml = ConvertCountsToXML(navisionInput.typeOfId, luCount, puCountTotal);
                     }
                 }
 
-                TimeSpan proccEnd = DateTime.Now - proccStart;
+                TimeSpan processTime = DateTime.Now - processStart;
                 traceText = traceText + "/LoadXml";
                 // The unit XML and the echoed input are escaped inside their ConvertToXML. Time
                 // holds only the Seconds component of the elapsed span.
-                returnValue = "<TSRoot><Status>OK</Status><Time>" + proccEnd.Seconds + "</Time><Message></Message>" + navisionInput.ConvertToXML() + "<CVRInfo>" + xml + "</CVRInfo></TSRoot>";
+                returnValue = "<TSRoot><Status>OK</Status><Time>" + processTime.Seconds + "</Time><Message></Message>" + navisionInput.ConvertToXML() + "<CVRInfo>" + xml + "</CVRInfo></TSRoot>";
             }
             catch (Exception e)
             {
-                TimeSpan proccEnd = DateTime.Now - proccStart;
+                TimeSpan processTime = DateTime.Now - processStart;
                 // The message is cut to at most 1024 characters before it is escaped and written
                 // out.
                 int messageLen = e.Message.Length;
@@ -196,7 +196,7 @@ namespace talrenix.dk.Transportlag.TSCVR30Manager
 
                 // On error the escaped trace is added so the caller can see which step failed; no
                 // CVRInfo element is written.
-                returnValue = "<TSRoot><Status>ERROR</Status><Time>" + proccEnd.Seconds + "</Time><Message>" + SecurityElement.Escape(message) + "</Message>" + navisionInput.ConvertToXML() + SecurityElement.Escape(traceText) + "</TSRoot>";
+                returnValue = "<TSRoot><Status>ERROR</Status><Time>" + processTime.Seconds + "</Time><Message>" + SecurityElement.Escape(message) + "</Message>" + navisionInput.ConvertToXML() + SecurityElement.Escape(traceText) + "</TSRoot>";
             }
 
             return returnValue;
