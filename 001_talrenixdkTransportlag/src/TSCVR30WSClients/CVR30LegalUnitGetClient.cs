@@ -37,7 +37,7 @@ namespace talrenix.dk.Transportlag.TSCVR30WSClients
 
                 // The password is not traced; only the placeholder is written.
                 result.traceText += string.Format("/Input værdier: UserId={0} Password={1} level={2} LegalUnitIdentifier={3} ",
-                    LUGinput.userId, "(Not logged)", LUGinput.level, LUGinput.unitIdentifier);
+                    LUGinput.userId, CVR30WSClientInput.PasswordForLogging, LUGinput.level, LUGinput.unitIdentifier);
 
                 if (!LUGinput.CheckInputGetData())
                 {

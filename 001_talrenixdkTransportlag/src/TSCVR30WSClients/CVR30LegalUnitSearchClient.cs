@@ -42,7 +42,7 @@ namespace talrenix.dk.Transportlag.TSCVR30WSClients
 
                 // The password is never written into the trace; only the placeholder appears.
                 result.traceText += string.Format("/Input værdier: UserId={0} Password={1} searchName={2} streetName={3} streetBuildingIdentifier={4} postCodeIdentifier={5} Contact-term={6}",
-                    LUSinput.userId, "(Not logged)", LUSinput.searchName,
+                    LUSinput.userId, CVR30WSClientInput.PasswordForLogging, LUSinput.searchName,
                       LUSinput.streetName, LUSinput.streetBuildingIdentifier, LUSinput.postCodeIdentifier, LUSinput.telephone);
 
 

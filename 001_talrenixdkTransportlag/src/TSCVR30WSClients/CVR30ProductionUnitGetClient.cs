@@ -37,7 +37,7 @@ namespace talrenix.dk.Transportlag.TSCVR30WSClients
 
                 // The password is not traced; only the placeholder is written.
                 result.traceText += string.Format("/Input værdier: UserId={0} Password={1} level={2} ProductionUnitIdentifier={3} ",
-                    PUGinput.userId, "(Not logged)", PUGinput.level, PUGinput.unitIdentifier);
+                    PUGinput.userId, CVR30WSClientInput.PasswordForLogging, PUGinput.level, PUGinput.unitIdentifier);
 
                 if (!PUGinput.CheckInputGetData())
                 {

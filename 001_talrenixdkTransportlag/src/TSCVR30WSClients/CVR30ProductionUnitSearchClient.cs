@@ -42,7 +42,7 @@ namespace talrenix.dk.Transportlag.TSCVR30WSClients
 
                 // The password is never written into the trace; only the placeholder appears.
                 result.traceText += string.Format("/Input værdier: UserId={0} Password={1} searchName={2} streetName={3} streetBuildingIdentifier={4} postCodeIdentifier={5} Contact-term={6}",
-                    PUSinput.userId, "(Not logged)", PUSinput.searchName,
+                    PUSinput.userId, CVR30WSClientInput.PasswordForLogging, PUSinput.searchName,
                       PUSinput.streetName, PUSinput.streetBuildingIdentifier, PUSinput.postCodeIdentifier, PUSinput.telephone);
 
 
