@@ -26,9 +26,9 @@ namespace talrenix.dk.Transportlag.TSCVR30Objects
 
             // True when any one of the three address fields is filled; the fields need not be
             // complete.
-            bool isSielAdrResponsIndexPnr = false;
+            bool isAddress = false;
             bool isSearchName = false;
-            bool isTelefone = false;
+            bool isTelephone = false;
 
             if (!string.IsNullOrEmpty(searchName))
             {
@@ -37,17 +37,17 @@ namespace talrenix.dk.Transportlag.TSCVR30Objects
 
             if (!string.IsNullOrEmpty(telephone))
             {
-                isTelefone = true;
+                isTelephone = true;
             }
 
             if (!string.IsNullOrEmpty(streetName) || !string.IsNullOrEmpty(streetBuildingIdentifier) || !string.IsNullOrEmpty(postCodeIdentifier))
             {
-                isSielAdrResponsIndexPnr = true;
+                isAddress = true;
             }
 
             // Valid as soon as one group (name, address or telephone) has a value; the groups are
             // not checked against each other.
-            if (!isSearchName && !isSielAdrResponsIndexPnr && !isTelefone)
+            if (!isSearchName && !isAddress && !isTelephone)
             {
                 returnvalue = false;
             }
