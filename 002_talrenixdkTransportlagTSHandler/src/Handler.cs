@@ -47,9 +47,9 @@ namespace talrenix.dk.Transportlag.TSHandler
 		//------------------------------------------------------------------------------------------------------------
 		public XElement XMLHandler_GetElement(XmlDocument theDocument, string elementName, string elementNamespace)
 		{
-			XDocument y = theDocument.ToXDocument();
+			XDocument xDocument = theDocument.ToXDocument();
 			XNamespace ns = elementNamespace;
-			XElement rootElement = y.Root;
+			XElement rootElement = xDocument.Root;
 			// Only direct children of the root are searched; the result is null when the element
 			// is absent.
 			XElement element = rootElement.Element(ns + elementName);
@@ -62,9 +62,9 @@ namespace talrenix.dk.Transportlag.TSHandler
 			string res = "";
 			try
 			{
-				XDocument y = theDocument.ToXDocument();
+				XDocument xDocument = theDocument.ToXDocument();
 				XNamespace ns = elementNamespace;
-				XElement rootElement = y.Root;
+				XElement rootElement = xDocument.Root;
 				XElement element = rootElement.Element(ns + elementName);
 				res = element.Value;
 			}
@@ -93,8 +93,7 @@ namespace talrenix.dk.Transportlag.TSHandler
 			{
 				// The type is matched without regard to case; "prefix" is handled here even though
 				// the comment above does not list it.
-				string tmpType = type.ToLower();
-				switch (tmpType)
+				switch (type.ToLower())
 				{
 					case "debug":
 						res = BuildXPath(xPath); 
@@ -286,10 +285,10 @@ namespace talrenix.dk.Transportlag.TSHandler
 			string rootname = "";
 			try
 			{
-				XDocument y = p_XmlDocument.ToXDocument();
+				XDocument xDocument = p_XmlDocument.ToXDocument();
 
 				XNamespace nsCbc = "urn:oasis:names:specification:ubl:schema:xsd:CommonBasicComponents-2";
-				XElement rootElement = y.Root;
+				XElement rootElement = xDocument.Root;
 				rootname = rootElement.Name.LocalName;
 							
 				// The namespace is picked by root name: UtilityStatement uses the OIOUBL cbc
@@ -328,10 +327,10 @@ namespace talrenix.dk.Transportlag.TSHandler
 		//------------------------------------------------------------------------------------------------------------
 		public XmlDocument XMLHandler_ReplaceProfile(XmlDocument p_XmlDocument, string p_NewProfile)
 		{
-			XDocument y = p_XmlDocument.ToXDocument();
+			XDocument xDocument = p_XmlDocument.ToXDocument();
 
 			XNamespace nsCbc = "urn:oasis:names:specification:ubl:schema:xsd:CommonBasicComponents-2";
-			XElement rootElement = y.Root;
+			XElement rootElement = xDocument.Root;
 			string rootname = rootElement.Name.LocalName;
 			nsCbc = GetNamespaceFromRootName(rootname, "cbc");
 
@@ -341,7 +340,7 @@ namespace talrenix.dk.Transportlag.TSHandler
 			element.SetValue(p_NewProfile);
 			// The change is made on a converted copy, so the XmlDocument passed in is left as it
 			// was.
-			return y.ToXmlDocument();
+			return xDocument.ToXmlDocument();
 		}
       
 		//------------------------------------------------------------------------------------------------------------
@@ -1190,14 +1189,14 @@ namespace talrenix.dk.Transportlag.TSHandler
 			// Each segment becomes a name() test, which matches the qualified name including any
 			// prefix, so "cbc:ID" only matches an element written with that exact prefix.
 			string xp = "/";
-			string[] x = xpath.Split('/');
-			if (x.GetUpperBound(0) > 0)
+			string[] segments = xpath.Split('/');
+			if (segments.GetUpperBound(0) > 0)
 			{
-				foreach (string y in x)
+				foreach (string segment in segments)
 				{
 					// A leading or trailing slash gives an empty segment and a name()='' test that
 					// matches nothing.
-					xp = xp + "/*[name()='" + y + "']";
+					xp = xp + "/*[name()='" + segment + "']";
 				}
 			}
 			else
